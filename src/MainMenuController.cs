@@ -1,0 +1,84 @@
+using UnityEngine.SceneManagement;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MainMenuController : MonoBehaviour
+{
+    public GameObject mainMenuPanel, newGamePanel;
+
+    public InputField inputSeed, inputDif;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        MainMenu();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+    public void MainMenu()
+    {
+        if (mainMenuPanel != null)
+        {
+            mainMenuPanel.SetActive(true);
+            newGamePanel.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// Load 0 makes MapGenerator build fresh terrain instead of removing saved mined cells.
+    /// </summary>
+    public void NewGame()
+    {
+        PlayerPrefs.SetInt("Load", 0);
+        // GameController.Start reads TimeAttack to choose the timer and the save slot.
+        PlayerPrefs.SetInt("TimeAttack", 0);
+
+        // The seed is stored now; empty text makes MapGenerator choose a random seed.
+        SetSeed();
+        mainMenuPanel.SetActive(false);
+        newGamePanel.SetActive(true);
+    }
+
+    public void NewTimeAttack()
+    {
+        PlayerPrefs.SetInt("Load", 0);
+        PlayerPrefs.SetInt("TimeAttack", 1);
+
+        StartGame();
+    }
+
+    public void LoadGame(int TimeAttack)
+    {
+        PlayerPrefs.SetInt("TimeAttack", TimeAttack);
+        string stringDif = SaveFile.LoadGame("difficulty");
+        // With no saved difficulty, difficulty falls back to 0; otherwise it is left unchanged.
+        if(stringDif == string.Empty)
+        {
+            SteamController.instance.difficulty = 0;
+        }
+        // Load must be set before the scene loads, because chunk generation reads it.
+        PlayerPrefs.SetInt("Load", 1);
+
+        SceneManager.LoadScene(1);
+    }
+
+    public void Exit()
+    {
+        Application.Quit();
+    }
+
+    public void SetSeed()
+    {
+        PlayerPrefs.SetString("Seed", inputSeed.text);
+    }
+
+    public void StartGame()
+    {
+        SceneManager.LoadScene(1);
+    }
+}
