@@ -77,6 +77,19 @@ public class MainMenuController : MonoBehaviour
         PlayerPrefs.SetString("Seed", inputSeed.text);
     }
 
+    /// <summary>
+    /// Empty text gives difficulty 0; MineralDB adds it to the abundancy of mineral 17.
+    /// </summary>
+    public void SetDifficulty()
+    {
+        float dif = 0;
+        if (inputDif.text != string.Empty)
+        {
+            dif = float.Parse(inputDif.text);
+        }
+        SteamController.instance.difficulty = dif;
+    }
+
     public void StartGame()
     {
         SceneManager.LoadScene(1);
