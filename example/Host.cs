@@ -117,6 +117,7 @@ public class Host
             cells[((int)Math.Floor(c.x + 10), (int)Math.Floor(-c.y))] = m.GetComponent<MeshRenderer>().sharedMaterial?.name[0] ?? '?';
         }
         (int px, int py) = ((int)Math.Floor(p.x + 10), (int)Math.Floor(-p.y));
+        output.WriteLine("Player at " + p);
         for (int y = Math.Max(-2, py - 4); y <= py + 5; y++)
         {
             char[] row = Enumerable.Range(0, 20).Select(x => (x, y) == (px, py) ? '@' : cells.TryGetValue((x, y), out char k) ? k : '.').ToArray();

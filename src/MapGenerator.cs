@@ -226,6 +226,20 @@ public class MapGenerator : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// string.GetHashCode changes from one run to the next on .NET, so a seed would not give the
+    /// same world twice; this hash does.
+    /// </summary>
+    static int StableHash(string text)
+    {
+        int hash = 17;
+        foreach (char c in text)
+        {
+            hash = hash * 31 + c;
+        }
+        return hash;
+    }
+
     public Vector3 getMineralPositionToWorld(int x, int y)
     {
         // Column x goes to -WORLD_SIZE_X/2 + x + 0.5 (integer half) and row y to -y - 0.5; at
@@ -270,7 +284,7 @@ public class MapGenerator : MonoBehaviour {
     {
         // Seeding each chunk from the seed plus its first row makes a chunk's contents independent
         // of the order chunks are built.
-        System.Random rnd = new System.Random((seed + min).GetHashCode());
+        System.Random rnd = new System.Random(StableHash(seed + min));
         List<MineralInfo> mineralsByDepth = MineralDB.instance.getMineralByDepth(percent);
         int mineral;
         PlayerSave saveValues = PlayerSave.instance;
@@ -341,7 +355,7 @@ public class MapGenerator : MonoBehaviour {
     {
         // Same seed as SetupProceduralWorld but a separate generator, so lava rolls do not shift
         // the mineral picks.
-        System.Random rnd = new System.Random((seed + min).GetHashCode());
+        System.Random rnd = new System.Random(StableHash(seed + min));
         
         for (int x = 0; x < WORLD_SIZE_X; x++)
         {

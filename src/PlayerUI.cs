@@ -6,7 +6,10 @@ public class PlayerUI : MonoBehaviour {
 	public Text txtCash, txtLoad;
 	public Transform needle;
 
-	void Start () {
+	/// <summary>
+	/// Cash, load and fuel change in many places, so the HUD is refreshed every frame too.
+	/// </summary>
+	void Update () {
 		UpdateCash ();
 		UpdateMinerals ();
 		UpdateNeedle ();

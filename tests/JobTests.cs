@@ -1,0 +1,230 @@
+// One short test for each job the game offers, played from the main menu as a player would.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class JobTests : Play
+{
+    [Fact]
+    public void NewGameWithSeedAndDifficultyBuildsTheSameWorldForTheSameSeed()
+    {
+        Do("click MainMenu NewGame", "input InputSeed 42", "input InputDifficulty 0.5", "click MainMenu StartGame", "frames 5");
+        Assert.Contains("scene 1", output.ToString());
+        Assert.Equal(0.95f + 0.5f, MineralDB.instance.getMineralInfoByID(17).getAbundancy(), 3);
+        int[,] first = (int[,])GameController.instance.mapGenerator.world.Clone();
+
+        Start();
+        NewGame("42");
+        int[,] again = GameController.instance.mapGenerator.world;
+        for (int x = 0; x < 20; x++)
+            for (int y = 0; y < 5; y++)
+                Assert.Equal(first[x, y], again[x, y]);
+    }
+
+    [Fact]
+    public void NewTimeAttackShowsTheTimerAndSavesToItsOwnSlot()
+    {
+        Do("click MainMenu NewTimeAttack", "frames 100");
+        Assert.True(Host.Find("txtTimer").activeInHierarchy);
+        Assert.Equal("2", Text("txtTimer"));
+        Do("click PlayerSave SaveGame");
+        Assert.StartsWith("\n", Saved("playerSaveTime"));
+        Assert.Throws<System.IO.FileNotFoundException>(() => Saved("playerSave"));
+    }
+
+    [Fact]
+    public void LoadGameBringsBackTheSavedGame()
+    {
+        NewGame();
+        Drill(2);
+        Player.inventory.cash = 1000;
+        Do("click Player BuyUpgrade 6", "click Player BuyTool 1", "input VolumeSlider 0.3", "click GameController ChangeAALevel", "frames 100");
+        Player.daysSurvive = 3;
+        Do("click PlayerSave SaveGame");
+        float cash = Player.inventory.cash, fuel = Player.fuel.fuel;
+
+        Start();
+        Do("click MainMenu LoadGame 0", "frames 5");
+        Assert.Null(Cell(11, 0));
+        Assert.Null(Cell(11, 1));
+        Assert.NotNull(Cell(10, 0));
+        Assert.Equal(cash, Player.inventory.cash);
+        Assert.InRange(Player.fuel.fuel, fuel - 0.5f, fuel);
+        Assert.Equal(25, Player.inventory.maxLoad);
+        Assert.Equal("x1", Text("txtBeacon"));
+        Assert.Equal(3, Player.daysSurvive);
+        Assert.Equal(0.3f, GameController.instance.GetComponent<MusicPlayer>().masterVolume);
+        Assert.Equal(2, GameController.instance.aaLevel);
+        Assert.Equal(Mathf.RoundToInt(GameController.instance.savedTime), int.Parse(Saved("playerSave").Split('\n')[4]));
+        Assert.True(GameController.instance.savedTime > 2);
+    }
+
+    [Fact]
+    public void WorldIsBuiltInSeededChunksThatFollowThePlayerAndTheCamera()
+    {
+        NewGame();
+        MapGenerator map = GameController.instance.mapGenerator;
+        for (int x = 0; x < 20; x++) Assert.Equal(1, map.world[x, 0]);
+        Assert.Contains(Enumerable.Range(0, 20).Select(x => map.world[x, 4]), id => id != 1);
+        Assert.True(MineralDB.instance.getMineralInfoByName("Stone").getPrice() > MineralDB.instance.getMineralInfoByName("Dirt").getPrice());
+        Assert.Null(Host.Find("Depth1"));
+        Drill(2);
+        Assert.NotNull(Host.Find("Depth1"));
+        Hold("CamVertical", -1, 200);
+        Assert.NotNull(Host.Find("Depth2"));
+        Do("key End", "frames 60");
+        Assert.NotNull(Host.Find("Depth5"));
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<Mineral>(), m => m.getName().StartsWith("Lava"));
+    }
+
+    [Fact]
+    public void DrillingDownAndSidewaysCarriesTheMineralAndSavesTheCell()
+    {
+        NewGame();
+        Drill(1);
+        Assert.Equal("+1 Dirt", Text("MineralIndicator"));
+        Assert.Equal("1/10", Text("txtLoad"));
+        Assert.Equal("11,0", PlayerSave.instance.mined);
+        Drill(1, "DrillHorizontal", -1);
+        Assert.Null(Cell(10, 0));
+        Drill(1, "DrillHorizontal", 1);
+        Assert.Null(Cell(12, 0));
+        Assert.Equal("3/10", Text("txtLoad"));
+    }
+
+    [Fact]
+    public void DrillingLavaCostsHullAndExplodes()
+    {
+        NewGame();
+        Mineral lava = Cell(11, 0);
+        lava.GetComponent<MeshRenderer>().material = MineralDB.instance.getMineralInfoByName("Lava").getMaterial();
+        Drill(1);
+        Assert.InRange(Player.hull.health, 50, 55);
+        Assert.False(Player.explosion.canExplode);
+        Assert.Null(Cell(10, 0));
+    }
+
+    /// <summary>Marks the spot above the ship, flies up, spawns DarkMatter there and drills it.</summary>
+    void MineDarkMatter()
+    {
+        Player.inventory.maxLoad = 40;
+        Do("key F11", "type mark", "key Return");
+        Hold("Vertical", 1, 25);
+        Do("type spawn DarkMatter", "key Return", "frames 60");
+        Drill(1);
+    }
+
+    [Fact]
+    public void SellingAllPaysThePricesAndDarkMatterSetsTheWinFlag()
+    {
+        NewGame();
+        Drill(2);
+        float dirt = MineralDB.instance.getMineralInfoByName("Dirt").getPrice();
+        Do("click Player sellAll");
+        Assert.Equal(2 * dirt, Player.inventory.cash);
+        Assert.Equal(2 * dirt + "$", Text("txtCash"));
+        Assert.Equal("0/10", Text("txtLoad"));
+        MineDarkMatter();
+        PlayerPrefs.SetInt("Win", 0);
+        Do("click Player sellAll");
+        Assert.Equal(2911, PlayerPrefs.GetInt("Win"));
+    }
+
+    [Fact]
+    public void UpgradesAreBoughtWithTheShipsBonus()
+    {
+        NewGame();
+        Player.inventory.cash = 1000;
+        Do("click Player BuyUpgrade 0");
+        Assert.Equal(0.08f + 0.01f, Player.drill.drillPower);
+        Assert.Equal("800$", Text("txtCash"));
+        Assert.Equal(new Color(0.8f, 0.5f, 0.2f), Host.Find("Drill").GetComponent<MeshRenderer>().materials[0].color);
+        Do("click Player BuyUpgrade 4");
+        Assert.Equal(150, Player.hull.maxHealth);
+        Assert.Equal(new Color(0.5f, 0.5f, 0.6f), Host.Find("ShipBody").GetComponent<MeshRenderer>().materials[0].color);
+    }
+
+    [Fact]
+    public void ToolsAreBoughtAndUsed()
+    {
+        NewGame();
+        Player.inventory.cash = 1000;
+        Do("click Player BuyTool 0", "click Player BuyTool 1", "click Player BuyTool 2");
+        Assert.Equal(new[] { "x1", "x1", "x1" }, new[] { Text("txtExplosive"), Text("txtBeacon"), Text("txtInsurance") });
+        Assert.Equal(725, Player.inventory.cash);
+        Drill(3);
+        Do("button Explosive");
+        Assert.Equal("x0", Text("txtExplosive"));
+        Do("frames 1");
+        Assert.Null(Cell(10, 2));
+        Assert.Null(Cell(12, 2));
+        Do("button Beacon");
+        Assert.Equal(new Vector3(1.6f, 1, 0), Player.transform.position);
+        Do("frames 60");
+        Player.hull.getHit(500);
+        Assert.Equal(Player.hull.maxHealth, Player.hull.health);
+        Assert.Equal("x0", Text("txtInsurance"));
+        Assert.DoesNotContain("scene 2", output.ToString());
+    }
+
+    [Fact]
+    public void FuelBurnsAndIsBoughtBack()
+    {
+        NewGame();
+        Do("frames 100");
+        Assert.InRange(Player.fuel.fuel, 97.4f, 97.7f);
+        Player.inventory.cash = 100;
+        Do("click Player FillTank");
+        Assert.Equal(100, Player.fuel.fuel, 1);
+        Assert.Equal(95, Player.inventory.cash);
+        Player.fuel.fuel = 0;
+        Do("frames 2");
+        Assert.Equal(93, Player.hull.health);
+    }
+
+    [Fact]
+    public void HullTakesFallDamageRegeneratesAndDeathEndsTheGame()
+    {
+        NewGame();
+        Hold("Vertical", 1, 70);
+        Do("frames 200");
+        int hurt = Player.hull.health;
+        Assert.InRange(hurt, 1, 80);
+        Do("frames 50");
+        Assert.Equal(hurt + 2, Player.hull.health);
+        Player.hull.getHit(500);
+        Do("frames 2");
+        Assert.Contains("scene 2", output.ToString());
+        Assert.StartsWith("Oh no! You died", Text("txtCongrats"));
+    }
+
+    [Fact]
+    public void SavingSellsTheCargoAndWritesTheSaveAndDifficulty()
+    {
+        Do("click MainMenu NewGame", "input InputSeed 42", "input InputDifficulty 2", "click MainMenu StartGame", "frames 5");
+        Drill(1);
+        Do("click PlayerSave SaveGame");
+        Assert.Equal("All collected minerals were sold and your game was saved!", Text("txtAction"));
+        Assert.Equal("0/10", Text("txtLoad"));
+        string[] save = Saved("playerSave").Split('\n');
+        Assert.Equal("11,0", save[0]);
+        Assert.StartsWith("0.05;;;" + Player.inventory.cash + ";", save[1]);
+        Assert.Equal("0.5,0.1", save[2]);
+        Assert.Equal("0", save[3]);
+        Assert.Equal("2", Saved("difficulty"));
+    }
+
+    [Fact]
+    public void WinningWithDarkMatterShowsTheStatsAndLeadsBackToTheMenu()
+    {
+        NewGame();
+        MineDarkMatter();
+        Player.daysSurvive = 2;
+        Do("click GameController WinGame", "frames 1");
+        Assert.Contains("scene 2", output.ToString());
+        Assert.StartsWith("Congratulations!", Text("txtCongrats"));
+        Assert.Matches(@"^Your stats:\nCash: \d+\$\nDays: 2 days\n\nTotal score: \d+", Text("txtStats"));
+        Do("click WinLoseMenu MainMenu");
+        Assert.Equal(0, Engine.scene);
+    }
+}
