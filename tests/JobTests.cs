@@ -227,4 +227,196 @@ public class JobTests : Play
         Do("click WinLoseMenu MainMenu");
         Assert.Equal(0, Engine.scene);
     }
+
+    [Fact]
+    public void TimeAttackWinShowsTheTimeAndTheRank()
+    {
+        Do("click MainMenu NewTimeAttack", "frames 20");
+        MineDarkMatter();
+        Do("frames 5");
+        Assert.Equal(3, Engine.scene);
+        Assert.Matches(@"^Total Time: 00h:00m:0\ds\nYour rank: #1\nOld Rank: #0$", Text("txtStats"));
+        Assert.InRange(float.Parse(Saved("time")), 2, 6);
+    }
+
+    [Fact]
+    public void DayAndNightTurnTheSunAndCountTheDays()
+    {
+        NewGame();
+        Host.Find("DayNight").GetComponent<DayNightController>().secondsInFullDay = 2;
+        Light sun = Host.Find("Sun").GetComponent<Light>();
+        Assert.Equal(1, sun.intensity);
+        Quaternion noon = sun.transform.localRotation;
+        Do("frames 50");
+        Assert.Equal(0, sun.intensity);
+        Assert.NotEqual(noon, sun.transform.localRotation);
+        Do("frames 30");
+        Assert.Equal(1, Player.daysSurvive);
+    }
+
+    [Fact]
+    public void MeteorsBreakCellsHurtThePlayerAndStop()
+    {
+        NewGame();
+        Disasters disasters = GameController.instance.GetComponent<Disasters>();
+        disasters.disasterDuration = 1;
+        while (!GameObject.Find("Meteor"))
+        {
+            disasters.nextDisasterTime = 0;
+            Do("frames 1");
+        }
+        Do("particle 0.5 -0.5");
+        Assert.Null(Cell(10, 0));
+        Assert.StartsWith("10,0;", PlayerSave.instance.mined);
+        Assert.Equal(0, Player.inventory.curLoad);
+        Assert.InRange(Player.hull.health, 67, 68);
+        Do("particle 1.6 0.35");
+        Assert.Equal("MeteorHit", Player.GetComponent<AudioSource>().oneShots.Last().name);
+        Do("frames 60");
+        Assert.Null(GameObject.Find("Meteor"));
+    }
+
+    [Fact]
+    public void CameraFollowsPansAndReturns()
+    {
+        NewGame();
+        Transform cam = Host.Find("Main Camera").transform;
+        Do("frames 200");
+        Assert.InRange(Vector3.Distance(cam.position, Player.transform.position + new Vector3(0, 3, -5)), 0, 0.2f);
+        Hold("CamVertical", -1, 50);
+        Assert.InRange(cam.position.y, -1, 1);
+        Assert.False(cam.GetComponent<CameraMovement>().follow);
+        Do("frames 300");
+        Assert.True(cam.GetComponent<CameraMovement>().follow);
+        Assert.InRange(Vector3.Distance(cam.position, Player.transform.position + new Vector3(0, 3, -5)), 0, 0.2f);
+        Assert.Equal(Player.transform.position.y, Host.Find("BoundLeft").transform.position.y);
+        Assert.InRange(Vector3.Distance(Host.Find("MiniMapCamera").transform.position, Player.transform.position), 0, 0.1f);
+    }
+
+    [Fact]
+    public void DevConsoleSetsTheDrillMarksAndSpawns()
+    {
+        NewGame();
+        Do("key F11");
+        Assert.True(Host.Find("DevConsole").GetComponent<DevConsole>().showConsole);
+        Do("type drill 2", "key Return");
+        Assert.Equal(2, Player.drill.drillPower);
+        Do("type mark", "key Return", "type spawn Gold", "key Return", "frames 1");
+        Mineral gold = UnityEngine.Object.FindObjectsOfType<Mineral>().Single(m => m.getName() == "Gold (Instance)");
+        Assert.Equal(Player.transform.position, gold.transform.position);
+    }
+
+    [Fact]
+    public void MusicPlaysInTurnAndTheSlidersSetTheVolumes()
+    {
+        NewGame();
+        AudioSource music = GameController.instance.GetComponent<AudioSource>();
+        Assert.True(music.isPlaying);
+        Do("frames 150");
+        Assert.False(music.isPlaying);
+        Do("frames 40");
+        Assert.True(music.isPlaying);
+        Do("input VolumeSlider 0.3", "input EffectsSlider 0.7");
+        Assert.Equal(0.3f, music.volume);
+        Assert.Equal(0.7f, Player.GetComponent<AudioSource>().volume);
+    }
+
+    [Fact]
+    public void AntiAliasingCyclesAndTheGamePausesAndQuits()
+    {
+        NewGame();
+        foreach (int level in new[] { 2, 4, 8, 0 })
+        {
+            Do("click GameController ChangeAALevel");
+            Assert.Equal($"Anti Aliasing: {level}x", Text("btnAA"));
+            Assert.Equal(level, QualitySettings.antiAliasing);
+        }
+        Do("click GameController Pause");
+        float time = Time.time;
+        Do("frames 10");
+        Assert.Equal(time, Time.time);
+        Do("click GameController UnPause", "frames 10");
+        Assert.True(Time.time > time);
+        Do("click GameController QuitGame");
+        Assert.True(Application.quitRequested);
+    }
+
+    [Fact]
+    public void SteamAchievementsUnlockFromTheCounters()
+    {
+        NewGame();
+        Player.inventory.cash = 1000;
+        Do("click Player BuyTool 0", "click Player BuyUpgrade 0", "frames 2");
+        Assert.True(Achieved("ACH_EXPLOSIVES"));
+        Assert.True(Achieved("ACH_DRILL_UPGRADE"));
+        Assert.False(Achieved("ACH_BEACON"));
+        Drill(1);
+        Assert.True(Achieved("ACH_DRILL_DEBUT"));
+        Steamworks.SteamUserStats.GetStat("stat_minerals_drilled", out int drilled);
+        Assert.Equal(1, drilled);
+    }
+
+    void Die(float cash, int days)
+    {
+        NewGame();
+        Player.inventory.cash = cash;
+        Player.daysSurvive = days;
+        Player.hull.getHit(500);
+        Do("frames 5");
+    }
+
+    [Fact]
+    public void MainLeaderboardKeepsTheBestScoreAndShowsTheRank()
+    {
+        Die(1000, 10);
+        Assert.EndsWith("Total score: 100\nYou reached a new Highscore! Congratulations\nCurrent Rank #1 ( -1 )", Text("txtStats"));
+        Do("click WinLoseMenu MainMenu");
+        Die(1000, 5);
+        Assert.EndsWith("Total score: 50\nYou did better before.\nCurrent Rank #1", Text("txtStats"));
+    }
+
+    [Fact]
+    public void SteamUserNameIsReadAtStart()
+    {
+        Steamworks.SteamClient.PersonaName = "Digger";
+        Start();
+        Do("frames 1");
+        Assert.Equal("Digger", Host.Find("SteamController").GetComponent<SteamUsername>().steamUsername);
+    }
+
+    [Fact]
+    public void VideoTutorialPlaysRestartsAndStopsOnEscape()
+    {
+        Do("frames 1");
+        VideoTutorial tutorial = Host.Find("Tutorial").GetComponent<VideoTutorial>();
+        Assert.True(tutorial.video.isPlaying);
+        Assert.Same(tutorial.video, tutorial.img.texture);
+        Do("key Escape");
+        Assert.False(tutorial.video.isPlaying);
+        Do("click Tutorial SetActive false", "click Tutorial SetActive true");
+        Assert.True(tutorial.video.isPlaying);
+    }
+
+    [Fact]
+    public void FarChunksAreSwitchedOffAndBackOn()
+    {
+        NewGame();
+        MeshRenderer top = Cell(0, 0).GetComponent<MeshRenderer>();
+        Hold("Vertical", 1, 100);
+        Assert.False(top.enabled);
+        Assert.False(top.GetComponent<LODGroup>().enabled);
+        Do("frames 300");
+        Assert.True(top.enabled);
+    }
+
+    [Fact]
+    public void TheShipMovesSidewaysAndThrustsUp()
+    {
+        NewGame();
+        Vector3 start = Player.transform.position;
+        Hold("Horizontal", 1, 10);
+        Assert.Equal(start.x + 0.6f, Player.transform.position.x, 3);
+        Hold("Vertical", 1, 20);
+        Assert.True(Player.transform.position.y > start.y + 0.1f);
+    }
 }
