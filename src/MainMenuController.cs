@@ -56,10 +56,14 @@ public class MainMenuController : MonoBehaviour
     {
         PlayerPrefs.SetInt("TimeAttack", TimeAttack);
         string stringDif = SaveFile.LoadGame("difficulty");
-        // With no saved difficulty, difficulty falls back to 0; otherwise it is left unchanged.
+        // With no saved difficulty, difficulty falls back to 0; otherwise the saved one is used.
         if(stringDif == string.Empty)
         {
             SteamController.instance.difficulty = 0;
+        }
+        else
+        {
+            SteamController.instance.difficulty = float.Parse(stringDif);
         }
         // Load must be set before the scene loads, because chunk generation reads it.
         PlayerPrefs.SetInt("Load", 1);

@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class MeteorHitRange : MonoBehaviour
 {
-    // Start is called before the first frame update
-    void Start()
+    // OnTriggerEnter switches the collider off, so each activation switches it back on.
+    void OnEnable()
     {
         GetComponent<SphereCollider>().enabled = true;
     }
