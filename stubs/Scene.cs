@@ -1,13 +1,12 @@
 // Stand-in for the Unity engine's transforms, cameras, lights, renderers, materials and audio
 // (UnityEngine). Nothing is drawn or heard: each part keeps the state the game sets and reads.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
     /// <summary>Translation only: position is the parents' positions plus localPosition.</summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform up;
         internal List<Transform> children = new List<Transform>();
@@ -47,7 +46,6 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
         public Transform FindChild(string n) => Find(n);
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
     public class RectTransform : Transform { }
@@ -90,7 +88,6 @@ namespace UnityEngine
 
         public void SetFloat(string propertyName, float value) => properties[propertyName] = value;
         public void SetColor(string propertyName, Color value) => properties[propertyName] = value;
-        public float GetFloat(string propertyName) => properties.TryGetValue(propertyName, out object v) ? (float)v : 0;
     }
 
     public class Renderer : Component

@@ -15,7 +15,7 @@ namespace UnityEngine
         public RangeAttribute(float min, float max) { }
     }
 
-    public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, End, F11 }
+    public enum KeyCode { None, Return, Escape, End, F11 }
 
     public static class Input
     {
