@@ -5,6 +5,7 @@ using Xunit;
 
 public class JobTests : Play
 {
+    /// <summary>The fixed row shows that the world does not change from one run of the game to the next.</summary>
     [Fact]
     public void NewGameWithSeedAndDifficultyBuildsTheSameWorldForTheSameSeed()
     {
@@ -19,6 +20,7 @@ public class JobTests : Play
         for (int x = 0; x < 20; x++)
             for (int y = 0; y < 5; y++)
                 Assert.Equal(first[x, y], again[x, y]);
+        Assert.Equal("21212102211102001010", string.Join("", Enumerable.Range(0, 20).Select(x => again[x, 4])));
     }
 
     [Fact]
