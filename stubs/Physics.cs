@@ -123,9 +123,12 @@ namespace UnityEngine
                     body.transform.position = p;
                     if (blocked) v[axis] = 0;
                 }
-                if (own.Count == 0) body.transform.position += v * dt;
                 body.velocity = v;
-                if (own.Count == 0) continue;
+                if (own.Count == 0)
+                {
+                    body.transform.position += v * dt;
+                    continue;
+                }
                 foreach (Collider trigger in live.Where(c => c.isTrigger && c.gameObject != body.gameObject))
                 {
                     bool now = Touches(trigger, own[0].Min, own[0].Max);
