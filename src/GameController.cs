@@ -65,6 +65,8 @@ public class GameController : MonoBehaviour
             if (aastring != string.Empty)
             {
                 aaLevel = int.Parse(aastring);
+                QualitySettings.antiAliasing = aaLevel;
+                btnAA.text = "Anti Aliasing: " + aaLevel + "x";
             }
         }
     }

@@ -37,9 +37,12 @@ public class MainMenuController : MonoBehaviour
         PlayerPrefs.SetInt("Load", 0);
         // GameController.Start reads TimeAttack to choose the timer and the save slot.
         PlayerPrefs.SetInt("TimeAttack", 0);
+        // A new run must mine DarkMatter again to win.
+        PlayerPrefs.SetInt("Win", 0);
 
         // The seed is stored now; empty text makes MapGenerator choose a random seed.
         SetSeed();
+        SetDifficulty();
         mainMenuPanel.SetActive(false);
         newGamePanel.SetActive(true);
     }
@@ -48,6 +51,7 @@ public class MainMenuController : MonoBehaviour
     {
         PlayerPrefs.SetInt("Load", 0);
         PlayerPrefs.SetInt("TimeAttack", 1);
+        PlayerPrefs.SetInt("Win", 0);
 
         StartGame();
     }

@@ -81,6 +81,8 @@ public class MapGenerator : MonoBehaviour {
         if (seed == string.Empty)
         {
             seed = UnityEngine.Random.Range(int.MinValue, int.MaxValue).ToString();
+            // Kept as a typed seed is, so a loaded game gets this world back.
+            PlayerPrefs.SetString("Seed", seed);
         }
 
         // Setup Data Structure
@@ -322,6 +324,16 @@ public class MapGenerator : MonoBehaviour {
                 for (int y = min; y < max; y++)
                 {
                     pos = new Vector2(x, y);
+                    mineral = 1;
+
+                    // A mined cell takes its draw too, so the cells after it get the same minerals
+                    // as in a new world.
+                    if (y > 3)
+                    {
+                        int indexRnd = rnd.Next(0, mineralsByDepth.Count);
+                        mineral = mineralsByDepth[indexRnd].getID();
+                    }
+
                     // Saved mined cells become -1 and are not counted toward prices.
                     if (saveValues.isMined(pos))
                     {
@@ -330,14 +342,6 @@ public class MapGenerator : MonoBehaviour {
                     }
                     else
                     {
-                        mineral = 1;
-
-                        if (y > 3)
-                        {
-                            int indexRnd = rnd.Next(0, mineralsByDepth.Count);
-                            mineral = mineralsByDepth[indexRnd].getID();
-                        }
-
                         world[x, y] = mineral;
                         mineralCount[mineral]++;
                     }
@@ -361,6 +365,8 @@ public class MapGenerator : MonoBehaviour {
         {
             for (int y = min; y < max; y++)
             {
+                // Every cell takes its roll, mined or not, so a loaded world gets the same lava.
+                int rndChance = rnd.Next(0, 100);
                 if (world[x, y] == -1)
                 {
                     GameObject toRem = worldTransforms[x,y].gameObject;
@@ -369,7 +375,6 @@ public class MapGenerator : MonoBehaviour {
                 }
                 else if (world[x, y] == 0)
                 {
-                    int rndChance = rnd.Next(0, 100);
                     // About 20% of ID 0 cells become lava when generateLava is set; the rest are
                     // removed.
                     if (rndChance < 20 && generateLava)

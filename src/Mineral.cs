@@ -177,8 +177,8 @@ public class Mineral : MonoBehaviour
 
                         int value = 1;
                         // While the indicator is visible, pickups add up: "+3 …" becomes "+4
-                        // <name>". The text's first word must be "+N".
-                        if (GameController.instance.mineralIndicator.gameObject.activeInHierarchy)
+                        // <name>". Any other text, such as "Inventory Full", starts again at +1.
+                        if (GameController.instance.mineralIndicator.gameObject.activeInHierarchy && GameController.instance.mineralIndicator.txtMineral.text.StartsWith("+"))
                         {
                             string mineralIndicatorScr = GameController.instance.mineralIndicator.txtMineral.text.Split(' ')[0];
                             mineralIndicatorScr = mineralIndicatorScr.Remove(0, 1);

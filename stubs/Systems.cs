@@ -1,9 +1,10 @@
 // Stand-in for the Unity engine's services (UnityEngine, UnityEngine.SceneManagement): Input,
-// PlayerPrefs (in memory), Resources, Debug, Application, QualitySettings, SceneManager and the
+// PlayerPrefs (kept across starts in a file in persistentDataPath, as Unity keeps them), Resources, Debug, Application, QualitySettings, SceneManager and the
 // inspector attributes. The host sets the input; nothing here talks to a device.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -50,12 +51,40 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
-        public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static void SetInt(string key, int value) => prefs[key] = value;
-        public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static void SetString(string key, string value) => prefs[key] = value;
-        public static void DeleteAll() => prefs.Clear();
+        static Dictionary<string, object> prefs;
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs");
+
+        /// <summary>Read from the file at a start's first use; a line is key, "i" or "s", value, tab-separated.</summary>
+        static Dictionary<string, object> Prefs
+        {
+            get
+            {
+                if (prefs != null) return prefs;
+                prefs = new Dictionary<string, object>();
+                if (!File.Exists(FilePath)) return prefs;
+                foreach (string line in File.ReadAllLines(FilePath))
+                {
+                    string[] parts = line.Split('\t', 3);
+                    prefs[parts[0]] = parts[1] == "i" ? int.Parse(parts[2]) : parts[2];
+                }
+                return prefs;
+            }
+        }
+
+        public static int GetInt(string key, int defaultValue = 0) => Prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static void SetInt(string key, int value) { Prefs[key] = value; Save(); }
+        public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static void SetString(string key, string value) { Prefs[key] = value; Save(); }
+
+        /// <summary>Written at each change, so they outlast a start that ends at any point.</summary>
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllLines(FilePath, Prefs.Select(p => p.Key + "\t" + (p.Value is int ? "i" : "s") + "\t" + p.Value));
+        }
+
+        /// <summary>A new start reads them back from the file (not a Unity member).</summary>
+        internal static void Forget() => prefs = null;
     }
 
     public static class Resources

@@ -12,7 +12,14 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void Invoke(T0 arg0) => listeners.ForEach(l => l(arg0));
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> listener in listeners)
+            {
+                try { listener(arg0); }
+                catch (Exception e) { Engine.Fail(e); }
+            }
+        }
     }
 }
 

@@ -34,32 +34,42 @@ public class JobTests : Play
         Assert.Throws<System.IO.FileNotFoundException>(() => Saved("playerSave"));
     }
 
+    /// <summary>Loaded in a new start (prefs read back from their file) and in the same run, for a typed seed and a random one.</summary>
     [Fact]
     public void LoadGameBringsBackTheSavedGame()
     {
-        NewGame();
-        Drill(2);
-        Player.inventory.cash = 1000;
-        Do("click Player BuyUpgrade 6", "click Player BuyTool 1", "input VolumeSlider 0.3", "click GameController ChangeAALevel", "frames 100");
-        Player.daysSurvive = 3;
-        Do("click PlayerSave SaveGame");
-        float cash = Player.inventory.cash, fuel = Player.fuel.fuel;
+        foreach (string seed in new[] { "42", "" })
+        {
+            Start();
+            NewGame(seed);
+            Drill(5);
+            Player.inventory.cash = 1000;
+            Do("click Player BuyUpgrade 6", "click Player BuyTool 1", "input VolumeSlider 0.3", "click GameController ChangeAALevel", "frames 100");
+            Player.daysSurvive = 3;
+            Do("click PlayerSave SaveGame");
+            float cash = Player.inventory.cash, fuel = Player.fuel.fuel;
+            string cells = Cells(), aa = Text("btnAA");
 
-        Start();
-        Do("click MainMenu LoadGame 0", "frames 5");
-        Assert.Null(Cell(11, 0));
-        Assert.Null(Cell(11, 1));
-        Assert.NotNull(Cell(10, 0));
-        Assert.Equal(cash, Player.inventory.cash);
-        Assert.InRange(Player.fuel.fuel, fuel - 0.5f, fuel);
-        Assert.Equal(25, Player.inventory.maxLoad);
-        Assert.Equal("x1", Text("txtBeacon"));
-        Assert.Equal(3, Player.daysSurvive);
-        Assert.Equal(0.3f, GameController.instance.GetComponent<MusicPlayer>().masterVolume);
-        Assert.Equal(2, GameController.instance.aaLevel);
-        Assert.Equal(Mathf.RoundToInt(GameController.instance.savedTime), int.Parse(Saved("playerSave").Split('\n')[4]));
-        Assert.True(GameController.instance.savedTime > 2);
+            Start();
+            Do("click MainMenu LoadGame 0", "frames 5");
+            Assert.Equal(cells, Cells());
+            Assert.Equal(aa, Text("btnAA"));
+            Assert.Equal(cash, Player.inventory.cash);
+            Assert.InRange(Player.fuel.fuel, fuel - 0.5f, fuel);
+            Assert.Equal(25, Player.inventory.maxLoad);
+            Assert.Equal("x1", Text("txtBeacon"));
+            Assert.Equal(3, Player.daysSurvive);
+            Assert.Equal(0.3f, GameController.instance.GetComponent<MusicPlayer>().masterVolume);
+            Assert.Equal(Mathf.RoundToInt(GameController.instance.savedTime), int.Parse(Saved("playerSave").Split('\n')[4]));
+            Assert.True(GameController.instance.savedTime > 2);
+
+            Do("click GameController GameOver", "click WinLoseMenu MainMenu", "click MainMenu LoadGame 0", "frames 5");
+            Assert.Equal(cells, Cells());
+        }
     }
+
+    /// <summary>The first chunk, mined cells as "-", lava and the rest by their material.</summary>
+    static string Cells() => string.Join(" ", Enumerable.Range(0, 5).SelectMany(y => Enumerable.Range(0, 20).Select(x => Cell(x, y)?.getName() ?? "-")));
 
     [Fact]
     public void WorldIsBuiltInSeededChunksThatFollowThePlayerAndTheCamera()

@@ -27,10 +27,17 @@ public class RuleTests : Play
         Assert.Equal(0.6f, Player.fuel.fuelConsumption);
     }
 
+    /// <summary>A faulty difficulty is logged and play goes on, as Unity does with a UI event's exception.</summary>
     [Fact]
-    public void AnEmptySeedGivesARandomOne()
+    public void EmptyFieldsGiveARandomSeedAndDifficultyZero()
     {
+        Do("click MainMenu NewGame", "input InputDifficulty abc", "input InputDifficulty 0.5", "click MainMenu StartGame", "frames 5");
+        Assert.IsType<System.FormatException>(Assert.Single(Engine.errors));
+        Engine.errors.Clear();
+        Assert.Equal(0.5f, Steam().difficulty);
+        Do("click GameController GameOver", "click WinLoseMenu MainMenu");
         NewGame("");
+        Assert.Equal(0, Steam().difficulty);
         Assert.NotEqual("", GameController.instance.mapGenerator.seed);
         int.Parse(GameController.instance.mapGenerator.seed);
     }
@@ -70,6 +77,10 @@ public class RuleTests : Play
         Assert.Equal("Inventory Full", Text("MineralIndicator"));
         Assert.Equal(Vector3.one, Cell(11, 0).GetComponent<BoxCollider>().size);
         Assert.Equal("", PlayerSave.instance.mined);
+        Player.inventory.maxLoad = 10;
+        Drill(1);
+        Assert.Equal("+1 Dirt", Text("MineralIndicator"));
+        Assert.Equal("11,0", PlayerSave.instance.mined);
     }
 
     [Fact]
@@ -83,12 +94,18 @@ public class RuleTests : Play
         Assert.Equal(0, Player.inventory.curLoad);
     }
 
+    /// <summary>A new game or Time Attack clears the flag that a former run's win left.</summary>
     [Fact]
     public void WinningNeedsDarkMatter()
     {
+        PlayerPrefs.SetInt("Win", 2911);
         NewGame();
-        Do("click GameController WinGame", "click GameController WinTimeAttack", "frames 2");
+        Do("click GameController WinGame", "frames 2");
         Assert.Equal("You can't return to earth without DarkMatter!", Text("txtAction"));
+        Assert.Equal(1, Engine.scene);
+        PlayerPrefs.SetInt("Win", 2911);
+        Start();
+        Do("click MainMenu NewTimeAttack", "frames 5", "click GameController WinTimeAttack", "frames 2");
         Assert.Equal(1, Engine.scene);
     }
 
