@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's services (UnityEngine, UnityEngine.SceneManagement): Input,
-// PlayerPrefs (kept across starts in a file in persistentDataPath, as Unity keeps them), Resources, Debug, Application, QualitySettings, SceneManager and the
-// inspector attributes. The host sets the input; nothing here talks to a device.
+// PlayerPrefs (kept across starts in a file in persistentDataPath, as Unity keeps them),
+// Resources, Debug, Application, QualitySettings, SceneManager and the inspector attributes. The
+// host sets the input; nothing here talks to a device.
 using System;
 using System.Collections.Generic;
 using System.IO;
