@@ -365,8 +365,6 @@ public class MapGenerator : MonoBehaviour {
         {
             for (int y = min; y < max; y++)
             {
-                // Every cell takes its roll, mined or not, so a loaded world gets the same lava.
-                int rndChance = rnd.Next(0, 100);
                 if (world[x, y] == -1)
                 {
                     GameObject toRem = worldTransforms[x,y].gameObject;
@@ -375,6 +373,7 @@ public class MapGenerator : MonoBehaviour {
                 }
                 else if (world[x, y] == 0)
                 {
+                    int rndChance = rnd.Next(0, 100);
                     // About 20% of ID 0 cells become lava when generateLava is set; the rest are
                     // removed.
                     if (rndChance < 20 && generateLava)

@@ -86,7 +86,11 @@ public class JobTests : Play
         Assert.NotNull(Host.Find("Depth2"));
         Do("key End", "frames 60");
         Assert.NotNull(Host.Find("Depth5"));
-        Assert.Contains(UnityEngine.Object.FindObjectsOfType<Mineral>(), m => m.getName().StartsWith("Lava"));
+        // About a fifth of the ID 0 cells below the first chunk turn to lava; the rest are holes.
+        var lava = UnityEngine.Object.FindObjectsOfType<Mineral>().Where(m => m.getName().StartsWith("Lava"))
+            .Select(m => map.getMineralPositionToArray(m.transform.position)).ToHashSet();
+        var idZero = (from x in Enumerable.Range(0, 20) from y in Enumerable.Range(5, 25) where map.world[x, y] == 0 select new Vector2(x, y)).ToList();
+        Assert.InRange(idZero.Count(lava.Contains) * 100 / idZero.Count, 10, 35);
     }
 
     [Fact]
@@ -114,6 +118,8 @@ public class JobTests : Play
         Assert.InRange(Player.hull.health, 50, 55);
         Assert.False(Player.explosion.canExplode);
         Assert.Null(Cell(10, 0));
+        // The lava is not saved as mined (see PlayerExplosion); the cells beside it are.
+        Assert.Equal("10,0;12,0", PlayerSave.instance.mined);
     }
 
     /// <summary>Marks the spot above the ship, flies up, spawns DarkMatter there and drills it.</summary>
