@@ -38,10 +38,10 @@ public class DevConsole : MonoBehaviour
             {
                 markedPos = PlayerController.instance.gameObject.transform.position;
             }
-            else if(words[0] == "drill" && words.Length > 1)
+            else if(words[0] == "drill" && words.Length > 1 && float.TryParse(words[1], out float power))
             {
                 // Overwrites the player's drill power directly with the typed number.
-                PlayerController.instance.drill.drillPower = float.Parse(words[1]);
+                PlayerController.instance.drill.drillPower = power;
             }
 
             // The command is cleared after every Return, whether it was recognised or not.

@@ -148,6 +148,8 @@ public class GameController : MonoBehaviour
         {
             PlayerController player = PlayerController.instance;
             player.inventory.sellAll();
+            // Spent: WinLoseMenu still reads 1 as a win, but no later game can win on it.
+            PlayerPrefs.SetInt("Win", 1);
 
             int totalScore = Mathf.RoundToInt((player.inventory.cash * player.daysSurvive) / 100f);
             string stats = "Your stats:\nCash: " + player.inventory.cash + "$\nDays: " + player.daysSurvive + " days\n\nTotal score: " + totalScore;
@@ -176,6 +178,8 @@ public class GameController : MonoBehaviour
         {
             float time = Time.time - timeOffset + savedTime;
             SaveFile.SaveGame("time", time.ToString());
+            // Clears the win flag so the next run must mine DarkMatter again.
+            PlayerPrefs.SetInt("Win", 0);
             // Time-attack wins save the elapsed time and load scene 3; normal endings save stats
             // and load scene 2.
             SceneManager.LoadScene(3);

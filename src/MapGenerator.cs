@@ -74,7 +74,7 @@ public class MapGenerator : MonoBehaviour {
         prefab = Resources.Load("Procedural/Prefabs/Mineral") as GameObject;
 
         //Setup Seed
-        if(PlayerPrefs.GetString("Seed") != null)
+        if(PlayerPrefs.HasKey("Seed"))
         {
             seed = PlayerPrefs.GetString("Seed");
         }
@@ -167,8 +167,9 @@ public class MapGenerator : MonoBehaviour {
             // 100.
             float percent = (float)mineralCount[i] / (float)totalMined;
 
-            // A mineral with no cells counts as a 0.1% share, which caps its price at 2500·ID.
-            if(percent <= 0)
+            // A mineral with no cells counts as a 0.1% share, which caps its price at 2500·ID; so
+            // does every mineral when no cell is counted at all (0/0).
+            if(percent <= 0 || float.IsNaN(percent))
             {
                 percent = .001f;
             }

@@ -26,7 +26,7 @@ public class Mineral : MonoBehaviour
         if (!getName().Contains("Dirt") && !getName().Contains("Lava") && !getName().Contains("Stone"))
         {
             Transform crystalsHolder = transform.FindChild("Crystals");
-            crystalsHolder.localRotation = Quaternion.Euler(new Vector3(Random.Range(0,360), crystalsHolder.localRotation.y, crystalsHolder.localRotation.z));
+            crystalsHolder.localRotation = Quaternion.Euler(new Vector3(Random.Range(0,360), crystalsHolder.localEulerAngles.y, crystalsHolder.localEulerAngles.z));
 
             crystals = new List<MeshRenderer>();
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Globalization;
 
 public class MusicPlayer : MonoBehaviour {
 
@@ -26,8 +27,8 @@ public class MusicPlayer : MonoBehaviour {
 			string data = save.Split ('\n') [2];
 
 			if (data != string.Empty) {
-				float vol = float.Parse (data.Split (',') [0]);
-				float eVol = float.Parse (data.Split (',') [1]);
+				float vol = float.Parse (data.Split (',') [0], CultureInfo.InvariantCulture);
+				float eVol = float.Parse (data.Split (',') [1], CultureInfo.InvariantCulture);
 
 				// Writes to the MusicPlayer on the GameController object, which may not be this
 				// component.

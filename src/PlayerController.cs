@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Singleton hub that collects the player components and writes and reads the ';'-separated save
@@ -84,7 +85,7 @@ public class PlayerController : MonoBehaviour {
 		data += ";";
 
 		data += inventory.cash + ";";
-		data += fuel.fuel + "," + fuel.fuelConsumption + ";";
+		data += fuel.fuel.ToString (CultureInfo.InvariantCulture) + "," + fuel.fuelConsumption.ToString (CultureInfo.InvariantCulture) + ";";
 		data += hull.health + "," + hull.maxHealth + ";";
 		data += daysSurvive + ";";
 		data += ship.curShip; 
@@ -134,8 +135,8 @@ public class PlayerController : MonoBehaviour {
 
 		// Cash, fuel and hull are set last, after ship and upgrades are applied.
 		inventory.cash = float.Parse (data [3]);
-		fuel.fuel = float.Parse (fueld [0]);
-		fuel.fuelConsumption = float.Parse (fueld [1]);
+		fuel.fuel = float.Parse (fueld [0], CultureInfo.InvariantCulture);
+		fuel.fuelConsumption = float.Parse (fueld [1], CultureInfo.InvariantCulture);
 		hull.health = int.Parse (hulld [0]);
 		hull.maxHealth = int.Parse (hulld [1]);
 	}

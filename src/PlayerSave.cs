@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 
 /// <summary>
@@ -155,7 +156,7 @@ public class PlayerSave : MonoBehaviour
 
         //VOLUME
         MusicPlayer mp = GameController.instance.GetComponent<MusicPlayer>();
-        content += '\n' + (mp.masterVolume.ToString() + ',' + mp.effectsVolume.ToString());
+        content += '\n' + (mp.masterVolume.ToString(CultureInfo.InvariantCulture) + ',' + mp.effectsVolume.ToString(CultureInfo.InvariantCulture));
 
         //ANTI ALIASING
         content += '\n' + GameController.instance.aaLevel.ToString();

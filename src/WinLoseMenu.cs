@@ -154,7 +154,7 @@ public class WinLoseMenu : MonoBehaviour {
 
 	int getCash()
 	{
-		return int.Parse(stats.Split('\n')[1].Split(':')[1].Replace('$','\0'));
+		return int.Parse(stats.Split('\n')[1].Split(':')[1].Replace("$", string.Empty));
 	}
 
 	public void MainMenu()

@@ -14,6 +14,21 @@ namespace UnityEngine
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Quaternion rotation { get => localRotation; set => localRotation = value; }
 
+        /// <summary>localRotation as degrees from 0 to 360, in Quaternion.Euler's order (z, x, y).</summary>
+        public Vector3 localEulerAngles
+        {
+            get
+            {
+                Quaternion q = localRotation;
+                double x = System.Math.Asin(System.Math.Clamp(2 * (q.w * q.x - q.y * q.z), -1, 1));
+                double y = System.Math.Atan2(2 * (q.w * q.y + q.x * q.z), 1 - 2 * (q.x * q.x + q.y * q.y));
+                double z = System.Math.Atan2(2 * (q.w * q.z + q.x * q.y), 1 - 2 * (q.x * q.x + q.z * q.z));
+                return new Vector3(Degrees(x), Degrees(y), Degrees(z));
+            }
+        }
+
+        static float Degrees(double radians) => (float)((radians * 180 / System.Math.PI + 360) % 360);
+
         public Vector3 position
         {
             get => up == null ? localPosition : up.position + localPosition;

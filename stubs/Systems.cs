@@ -76,6 +76,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Prefs[key] = value; Save(); }
         public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) { Prefs[key] = value; Save(); }
+        public static bool HasKey(string key) => Prefs.ContainsKey(key);
 
         /// <summary>Written at each change, so they outlast a start that ends at any point.</summary>
         public static void Save()

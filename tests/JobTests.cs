@@ -1,4 +1,5 @@
 // One short test for each job the game offers, played from the main menu as a player would.
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -34,10 +35,15 @@ public class JobTests : Play
         Assert.Throws<System.IO.FileNotFoundException>(() => Saved("playerSave"));
     }
 
-    /// <summary>Loaded in a new start (prefs read back from their file) and in the same run, for a typed seed and a random one.</summary>
+    /// <summary>Loaded in a new start (prefs read back from their file) and in the same run, for a typed seed and a random one,
+    /// on a system whose decimal separator is a comma.</summary>
     [Fact]
     public void LoadGameBringsBackTheSavedGame()
     {
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
         foreach (string seed in new[] { "42", "" })
         {
             Start();
@@ -47,7 +53,7 @@ public class JobTests : Play
             Do("click Player BuyUpgrade 6", "click Player BuyTool 1", "input VolumeSlider 0.3", "click GameController ChangeAALevel", "frames 100");
             Player.daysSurvive = 3;
             Do("click PlayerSave SaveGame");
-            float cash = Player.inventory.cash, fuel = Player.fuel.fuel;
+            float cash = Player.inventory.cash, fuel = Player.fuel.fuel, consumption = Player.fuel.fuelConsumption;
             string cells = Cells(), aa = Text("btnAA");
 
             Start();
@@ -56,6 +62,7 @@ public class JobTests : Play
             Assert.Equal(aa, Text("btnAA"));
             Assert.Equal(cash, Player.inventory.cash);
             Assert.InRange(Player.fuel.fuel, fuel - 0.5f, fuel);
+            Assert.Equal(consumption, Player.fuel.fuelConsumption);
             Assert.Equal(25, Player.inventory.maxLoad);
             Assert.Equal("x1", Text("txtBeacon"));
             Assert.Equal(3, Player.daysSurvive);
@@ -236,6 +243,7 @@ public class JobTests : Play
     public void WinningWithDarkMatterShowsTheStatsAndLeadsBackToTheMenu()
     {
         NewGame();
+        Do("click PlayerSave SaveGame");
         MineDarkMatter();
         Player.daysSurvive = 2;
         Do("click GameController WinGame", "frames 1");
@@ -244,6 +252,9 @@ public class JobTests : Play
         Assert.Matches(@"^Your stats:\nCash: \d+\$\nDays: 2 days\n\nTotal score: \d+", Text("txtStats"));
         Do("click WinLoseMenu MainMenu");
         Assert.Equal(0, Engine.scene);
+        // The win is spent: a game saved before it does not win again.
+        Do("click MainMenu LoadGame 0", "frames 5", "click GameController WinGame", "frames 2");
+        Assert.Equal(1, Engine.scene);
     }
 
     [Fact]
@@ -255,6 +266,7 @@ public class JobTests : Play
         Assert.Equal(3, Engine.scene);
         Assert.Matches(@"^Total Time: 00h:00m:0\ds\nYour rank: #1\nOld Rank: #0$", Text("txtStats"));
         Assert.InRange(float.Parse(Saved("time")), 2, 6);
+        Assert.Equal(0, PlayerPrefs.GetInt("Win"));
     }
 
     [Fact]

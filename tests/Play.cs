@@ -1,5 +1,6 @@
 // Each test starts a fresh engine with the example's scenes and plays through the host's commands.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Steamworks;
@@ -70,6 +71,7 @@ public abstract class Play : IDisposable
     public void Dispose()
     {
         if (Directory.Exists(saves)) Directory.Delete(saves, true);
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.Empty(Engine.errors);
     }
 }
