@@ -184,8 +184,8 @@ public class MapGenerator : MonoBehaviour {
         GameObject prefab = Resources.Load("Procedural/Prefabs/Background") as GameObject;
         // The background sits at x = 5 at the chunk's bottom row and is only added for even depth
         // indices.
-        Vector3 pos6 = new Vector3(5, -y, .5f);
-        prefab = Instantiate(prefab, pos6, Quaternion.Euler(0, -90, 90)) as GameObject;
+        Vector3 position = new Vector3(5, -y, .5f);
+        prefab = Instantiate(prefab, position, Quaternion.Euler(0, -90, 90)) as GameObject;
         prefab.transform.parent = parent;
     }
     

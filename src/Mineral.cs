@@ -180,9 +180,9 @@ public class Mineral : MonoBehaviour
                         // <name>". Any other text, such as "Inventory Full", starts again at +1.
                         if (GameController.instance.mineralIndicator.gameObject.activeInHierarchy && GameController.instance.mineralIndicator.txtMineral.text.StartsWith("+"))
                         {
-                            string mineralIndicatorScr = GameController.instance.mineralIndicator.txtMineral.text.Split(' ')[0];
-                            mineralIndicatorScr = mineralIndicatorScr.Remove(0, 1);
-                            value = int.Parse(mineralIndicatorScr) + 1;
+                            string countText = GameController.instance.mineralIndicator.txtMineral.text.Split(' ')[0];
+                            countText = countText.Remove(0, 1);
+                            value = int.Parse(countText) + 1;
                         }
                         GameController.instance.mineralIndicator.txtMineral.text = "+" + value + " " + mineralInfo.getName();
                         GameController.instance.mineralIndicator.gameObject.SetActive(true);

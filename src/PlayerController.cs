@@ -54,8 +54,8 @@ public class PlayerController : MonoBehaviour {
 
 	void CheckDepth(){
 		if(GameController.instance.mapGenerator != null && GameController.instance.mapGenerator.ready){
-			Vector2 no = GameController.instance.mapGenerator.getMineralPositionToArray (transform.position);
-			GameController.instance.mapGenerator.CheckChunk ((int)no.y);
+			Vector2 arrayPos = GameController.instance.mapGenerator.getMineralPositionToArray (transform.position);
+			GameController.instance.mapGenerator.CheckChunk ((int)arrayPos.y);
 		}
 	}
 

@@ -54,8 +54,8 @@ public class PlayerFuel : MonoBehaviour {
 			if (money < price) {
 				// Without enough cash, all cash is spent for the matching share: 50 cash for a 100
 				// fill of 40 missing adds 20.
-				float persen = money / price;
-				float fValue = f * persen;
+				float percent = money / price;
+				float fValue = f * percent;
 				if (fValue > 0) {
 					PlayerController.instance.inventory.BuyFuel (money);
 					fuel += fValue;

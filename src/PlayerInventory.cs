@@ -254,10 +254,10 @@ public class PlayerInventory : MonoBehaviour
     {
         
         ItemInfo curInfo = ShopDB.instance.getItemInfoByID(id);
-        int rtrn = hasUpgradeOrBetter(curInfo.getType(), curInfo.getID());
+        int owned = hasUpgradeOrBetter(curInfo.getType(), curInfo.getID());
 
         // The purchase is allowed when price equals cash, leaving cash at exactly 0.
-        if (curInfo.getPrice() <= cash && rtrn != 2911)
+        if (curInfo.getPrice() <= cash && owned != 2911)
         {
             PlayerController.instance.sound.PlaySound("Buy");
             switch (curInfo.getType())
@@ -297,11 +297,11 @@ public class PlayerInventory : MonoBehaviour
             }
             cash -= curInfo.getPrice();
 
-            if (rtrn != -1)
+            if (owned != -1)
             {
                 // Removal depends on ShopDB returning an instance that matches the stored one
                 // under List.Remove's equality check; otherwise the old entry stays.
-                upgrades.Remove(ShopDB.instance.getItemInfoByID(rtrn));
+                upgrades.Remove(ShopDB.instance.getItemInfoByID(owned));
             }
 
             upgrades.Add(curInfo);

@@ -98,10 +98,10 @@ public class PlayerSave : MonoBehaviour
         List<Vector2> tmp = new List<Vector2>();
         if(mined != string.Empty)
         {
-            string[] chips = mined.Split(';');
-            for (int i = 0; i < chips.Length; i++)
+            string[] pairs = mined.Split(';');
+            for (int i = 0; i < pairs.Length; i++)
             {
-                string[] coords = chips[i].Split(',');
+                string[] coords = pairs[i].Split(',');
 
                 // int.Parse throws on a malformed pair; an empty string is handled by the check
                 // above.
