@@ -87,7 +87,7 @@ public class GameController : MonoBehaviour
 
         if (timeAttack)
         {
-            txtTimer.text = Mathf.RoundToInt((Time.time - timeOffset + savedTime)).ToString();
+            txtTimer.text = Mathf.RoundToInt(Time.time - timeOffset + savedTime).ToString();
         }
     }
 

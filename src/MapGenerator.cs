@@ -127,7 +127,7 @@ public class MapGenerator : MonoBehaviour {
 
         // Depth fraction sent to MineralDB: (depth+1)·10 / MAX_WORLD_Y; depth 4 at 1000 gives
         // 0.05.
-        float percent = (float)((depth + 1) * 10) / (float)MAX_WORLD_Y;
+        float percent = (float)((depth + 1) * 10) / MAX_WORLD_Y;
         int y_min = depths[depth];
 
         int y_max;
@@ -165,7 +165,7 @@ public class MapGenerator : MonoBehaviour {
         {
             // Rarer minerals sell higher: price = 2.5·ID / share, so ID 4 at a 10% share gives
             // 100.
-            float percent = (float)mineralCount[i] / (float)totalMined;
+            float percent = (float)mineralCount[i] / totalMined;
 
             // A mineral with no cells counts as a 0.1% share, which caps its price at 2500·ID; so
             // does every mineral when no cell is counted at all (0/0).

@@ -77,7 +77,7 @@ public class Mineral : MonoBehaviour
     {
         if (col != null)
         {
-            drill = new Vector3(col.size.x, col.size.y, col.size.z);
+            drill = col.size;
             
             // Removal is inverse to durability: force 2 on durability 4 removes 0.5 per call.
             float speed = drillForce * (1 / durability);
@@ -92,7 +92,7 @@ public class Mineral : MonoBehaviour
                     int health = PlayerController.instance.hull.health;
                     float maxHealth = PlayerController.instance.hull.maxHealth;
                     // Above 75% health, lava takes half of max health; otherwise a flat 50.
-                    if (((float)health / (float)maxHealth) > .75f)
+                    if (health / maxHealth > .75f)
                     {
                         PlayerController.instance.hull.health -= Mathf.RoundToInt(PlayerController.instance.hull.maxHealth / 2f);
                     }

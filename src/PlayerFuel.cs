@@ -17,15 +17,11 @@ public class PlayerFuel : MonoBehaviour {
 	}
 
 	public float calculateFuelPrice(){
-		float p = 0f;
-
 		// Price covers the missing fuel scaled by efficiency: 40 missing, price 2, consumption 0.5
 		// gives 40*2*2 = 160.
 		float f = 100f - fuel;
 
-		p = f * (fuelPrice * (1f/fuelConsumption));
-
-		return Mathf.Round (p);
+		return Mathf.Round (f * (fuelPrice * (1f/fuelConsumption)));
 	}
 
 	void FixedUpdate(){
