@@ -29,24 +29,23 @@ public class CameraMovement : MonoBehaviour
             smooth.enabled = false;
         }
 
-        // X moves with the "CamHorizontal" axis and Y with "CamVertical", despite the local names.
-        float verticalMovement = Input.GetAxis("CamHorizontal");
-        float horizontalMovement = Input.GetAxis("CamVertical");
+        float horizontalMovement = Input.GetAxis("CamHorizontal");
+        float verticalMovement = Input.GetAxis("CamVertical");
 
-        if (verticalMovement != 0 || horizontalMovement != 0)
+        if (horizontalMovement != 0 || verticalMovement != 0)
         {
             // Drops any pending ReturnFollow or SetTrue so following does not resume in the middle
             // of a pan.
             CancelInvoke();
             follow = false;
             // Z is pinned at -5.
-            transform.position = new Vector3(transform.position.x + verticalMovement * Time.deltaTime * speed, transform.position.y + horizontalMovement * Time.deltaTime * speed, -5);
+            transform.position = new Vector3(transform.position.x + horizontalMovement * Time.deltaTime * speed, transform.position.y + verticalMovement * Time.deltaTime * speed, -5);
             // Panning can show deeper rows, so chunk generation is checked against the camera as
             // well.
             CheckDepth();
         }
 
-        if (verticalMovement == 0 && horizontalMovement == 0  && !follow)
+        if (horizontalMovement == 0 && verticalMovement == 0  && !follow)
         {
             // After a second with no pan input, ReturnFollow runs; SetTrue restores following a
             // second after that.

@@ -9,7 +9,7 @@ public class Mineral : MonoBehaviour
 {
     BoxCollider col; // Collider of the prefab
     float durability;
-    Vector3 drill; // Value used to subtract the size of the collider
+    Vector3 drilledSize; // Value used to subtract the size of the collider
 
     List<MeshRenderer> crystals;
 
@@ -77,7 +77,7 @@ public class Mineral : MonoBehaviour
     {
         if (col != null)
         {
-            drill = col.size;
+            drilledSize = col.size;
             
             // Removal is inverse to durability: force 2 on durability 4 removes 0.5 per call.
             float speed = drillForce * (1 / durability);
@@ -108,14 +108,14 @@ public class Mineral : MonoBehaviour
 
             if (side)
             {
-                drill.x -= speed;
+                drilledSize.x -= speed;
             }
             else
             {
-                drill.y -= speed;
+                drilledSize.y -= speed;
             }
 
-            col.size = drill;
+            col.size = drilledSize;
 
             // Bump scale grows as the smaller side shrinks; a side of 0.4 gives 30.
             if (col.size.x > col.size.y)
@@ -146,7 +146,7 @@ public class Mineral : MonoBehaviour
     public void CheckDurability(bool meteor = false)
     {
         // Reads the size stored by the last Drill call.
-        if (drill.x < .1 || drill.y < .1)
+        if (drilledSize.x < .1 || drilledSize.y < .1)
         {
             if (!getName().Contains("Lava"))
             {
