@@ -194,7 +194,7 @@ public class MapGenerator : MonoBehaviour {
     /// </summary>
     public void DrawPrimitiveChunk(int min, int max, int depth)
     {
-        GameObject value;
+        GameObject cell;
         GameObject parent = new GameObject("Depth" + depth);
         // Cells are instantiated at world positions and then parented, which keeps their world
         // position, so this offset does not move them.
@@ -220,10 +220,10 @@ public class MapGenerator : MonoBehaviour {
             {
                 for (int y = min; y < max; y++)
                 {
-                    value = Instantiate(prefab, getMineralPositionToWorld(x, y), Quaternion.identity) as GameObject;
-                    value.transform.parent = parent.transform;
+                    cell = Instantiate(prefab, getMineralPositionToWorld(x, y), Quaternion.identity) as GameObject;
+                    cell.transform.parent = parent.transform;
                     // Kept so DrawProceduralChunk can restyle or destroy each cell.
-                    worldTransforms[x, y] = value.transform;
+                    worldTransforms[x, y] = cell.transform;
                 }
             }
         }

@@ -127,8 +127,8 @@ public class PlayerController : MonoBehaviour {
 					continue;
 				}
 
-				ItemInfo e = ShopDB.instance.getToolInfoByID (int.Parse (tool [i]));
-				inventory.tools.Add (e);
+				ItemInfo toolInfo = ShopDB.instance.getToolInfoByID (int.Parse (tool [i]));
+				inventory.tools.Add (toolInfo);
 			}
 		}
 		instance.inventory.UpdateToolTexts ();

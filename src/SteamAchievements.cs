@@ -314,9 +314,9 @@ public void AddDarkMatter() {
 /// counts for the 100 m check.
 /// </summary>
 public void SetMaxDepthReached(float depth) {
-	int m_depth = Mathf.RoundToInt(depth);
-	if (m_depth > stat_max_depth_reach) {
-		stat_max_depth_reach = m_depth;
+	int roundedDepth = Mathf.RoundToInt(depth);
+	if (roundedDepth > stat_max_depth_reach) {
+		stat_max_depth_reach = roundedDepth;
 	}
 }
 
